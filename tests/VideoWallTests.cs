@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using Crestron.SimplSharp;
 using UserModule_VIDEO_WALL_DORRAREL_V1;
+using VideoWall.Example;
 using Xunit;
 
 // The reply tests read standard output, so no two tests may run at once.
@@ -16,20 +16,11 @@ namespace VideoWall.Tests
         private readonly List<string> sent = new List<string>();
 
         /// <summary>
-        /// Starts the module as a host does and collects every TO_DEVICE text in sent.
+        /// Starts the module as the example host does and collects every TO_DEVICE text in sent.
         /// </summary>
         private UserModuleClass_VIDEO_WALL_DORRAREL_V1 Start( ushort debugMode, ushort handler, ushort row = 0, ushort column = 0 )
         {
-            var module = new UserModuleClass_VIDEO_WALL_DORRAREL_V1( "VW", "1", CrestronStringEncoding.eEncodingASCII );
-            module.LogosSplusInitialize();
-            module.m_ParameterList[10].Value = debugMode;
-            module.m_ParameterList[11].Value = handler;
-            module.m_ParameterList[12].Value = row;
-            module.m_ParameterList[13].Value = column;
-            module.m_StringOutputList[0].Listener = sent.Add;
-            module.LogosSimplSharpInitialize();
-            module.FunctionMain( null );
-            return module;
+            return Program.Start( new[] { debugMode, handler, row, column }, sent.Add );
         }
 
         [Fact]
