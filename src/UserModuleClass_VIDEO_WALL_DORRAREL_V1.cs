@@ -54,7 +54,7 @@ namespace UserModule_VIDEO_WALL_DORRAREL_V1
         /// </summary>
         private string Handler()
         {
-            return Functions.ItoA( (int)VW_HANDLER.Value );
+            return Functions.ItoA( VW_HANDLER.Value );
         }
         
         private object GET_VIDEO_WALL_STATUS_OnPush_0( object __EventInfo__ )
@@ -89,7 +89,7 @@ namespace UserModule_VIDEO_WALL_DORRAREL_V1
                 context.SourceCodeLine = 137;
                 // Columns are sent before rows, in the opposite order to the VW_ROW and VW_COLUMN
                 // parameters. A 3-row, 2-column wall with handler 5 sends "S WALL 5 C 2 R 3".
-                TO_DEVICE.UpdateValue( "S WALL " + Handler() + " C " + Functions.ItoA( (int)VW_COLUMN.Value ) + " R " + Functions.ItoA( (int)VW_ROW.Value ) + "\r\n" );
+                TO_DEVICE.UpdateValue( "S WALL " + Handler() + " C " + Functions.ItoA( VW_COLUMN.Value ) + " R " + Functions.ItoA( VW_ROW.Value ) + "\r\n" );
             }
             catch( Exception e ) { ObjectCatchHandler( e ); }
             finally { ObjectFinallyHandler( args ); }
@@ -183,7 +183,7 @@ namespace UserModule_VIDEO_WALL_DORRAREL_V1
                     context.SourceCodeLine = 163;
                     // Apply does not name the wall handler, unlike add and delete, so it sends "S
                     // PRESET n APPLY" whatever VW_HANDLER holds.
-                    TO_DEVICE.UpdateValue( "S PRESET " + Functions.ItoA( (int)APPLY_VIDEOWALL_PRESET.UshortValue ) + " APPLY" + "\r\n" );
+                    TO_DEVICE.UpdateValue( "S PRESET " + Functions.ItoA( APPLY_VIDEOWALL_PRESET.UshortValue ) + " APPLY" + "\r\n" );
                 }
             }
             catch( Exception e ) { ObjectCatchHandler( e ); }
@@ -202,7 +202,7 @@ namespace UserModule_VIDEO_WALL_DORRAREL_V1
                 {
                     context.SourceCodeLine = 171;
                     // Preset 4 on wall 2 gives "ADD PRESET 4 WALL 2".
-                    TO_DEVICE.UpdateValue( "ADD PRESET " + Functions.ItoA( (int)ADD_VIDEOWALL_PRESET.UshortValue ) + " WALL " + Handler() + "\r\n" );
+                    TO_DEVICE.UpdateValue( "ADD PRESET " + Functions.ItoA( ADD_VIDEOWALL_PRESET.UshortValue ) + " WALL " + Handler() + "\r\n" );
                 }
             }
             catch( Exception e ) { ObjectCatchHandler( e ); }
@@ -220,7 +220,7 @@ namespace UserModule_VIDEO_WALL_DORRAREL_V1
                 if ( IsValidPreset( DELETE_VIDEOWALL_PRESET.UshortValue ) )
                 {
                     context.SourceCodeLine = 178;
-                    TO_DEVICE.UpdateValue( "DEL PRESET " + Functions.ItoA( (int)DELETE_VIDEOWALL_PRESET.UshortValue ) + " WALL " + Handler() + "\r\n" );
+                    TO_DEVICE.UpdateValue( "DEL PRESET " + Functions.ItoA( DELETE_VIDEOWALL_PRESET.UshortValue ) + " WALL " + Handler() + "\r\n" );
                 }
             }
             catch( Exception e ) { ObjectCatchHandler( e ); }
@@ -250,7 +250,7 @@ namespace UserModule_VIDEO_WALL_DORRAREL_V1
                     // Remove takes everything up to and including the CR LF at idx, so str holds
                     // the terminator too and the buffer shrinks by idx characters each pass, which
                     // guarantees the loop ends.
-                    str.UpdateValue( Functions.Remove( "\r\n", FROM_DEVICE, (int)idx ) );
+                    str.UpdateValue( Functions.Remove( "\r\n", FROM_DEVICE, idx ) );
                     context.SourceCodeLine = 190;
                     // Any nonzero DEBUGMODE prints each reply line; with zero, lines are still
                     // removed from the buffer but not shown.
