@@ -298,8 +298,7 @@ namespace UserModule_VIDEO_WALL_DORRAREL_V1
         {
             // The socket info is created here only to hand its host-name resolver to the initial
             // parameters.
-            SocketInfo __socketinfo__ = new SocketInfo( 1, this );
-            InitialParametersClass.ResolveHostName = __socketinfo__.ResolveHostName;
+            InitialParametersClass.ResolveHostName = new SocketInfo( 1, this ).ResolveHostName;
             _SplusNVRAM = new SplusNVRAM( this );
             
             GET_VIDEO_WALL_STATUS = new DigitalInput( GET_VIDEO_WALL_STATUS__DigitalInput__, this );
