@@ -52,7 +52,7 @@ namespace UserModule_VIDEO_WALL_DORRAREL_V1
         /// Every wall command uses the handler parameter as its decimal wall number, e.g. 7 becomes
         /// "7". It is read fresh on each call.
         /// </summary>
-        private string Handler()
+        private string WallNumber()
         {
             return Functions.ItoA( VW_HANDLER.Value );
         }
@@ -66,7 +66,7 @@ namespace UserModule_VIDEO_WALL_DORRAREL_V1
                 context.SourceCodeLine = 131;
                 // Asks the device for the status of this wall; the reply comes back through
                 // FROM_DEVICE.
-                TO_DEVICE.UpdateValue( "R WALL " + Handler() + " STATUS" + "\r\n" );
+                TO_DEVICE.UpdateValue( "R WALL " + WallNumber() + " STATUS" + "\r\n" );
             }
             catch( Exception e ) { ObjectCatchHandler( e ); }
             finally { ObjectFinallyHandler( args ); }
@@ -80,7 +80,7 @@ namespace UserModule_VIDEO_WALL_DORRAREL_V1
             {
                 SplusExecutionContext context = SplusThreadStartCode( args );
                 context.SourceCodeLine = 135;
-                TO_DEVICE.UpdateValue( "CRE WALL " + Handler() + "\r\n" );
+                TO_DEVICE.UpdateValue( "CRE WALL " + WallNumber() + "\r\n" );
                 context.SourceCodeLine = 136;
                 // The pause comes between creating the wall and setting its size, so the device
                 // gets the CRE WALL line before the S WALL line. Removing it sends both back to
@@ -89,7 +89,7 @@ namespace UserModule_VIDEO_WALL_DORRAREL_V1
                 context.SourceCodeLine = 137;
                 // Columns are sent before rows, in the opposite order to the VW_ROW and VW_COLUMN
                 // parameters. A 3-row, 2-column wall with handler 5 sends "S WALL 5 C 2 R 3".
-                TO_DEVICE.UpdateValue( "S WALL " + Handler() + " C " + Functions.ItoA( VW_COLUMN.Value ) + " R " + Functions.ItoA( VW_ROW.Value ) + "\r\n" );
+                TO_DEVICE.UpdateValue( "S WALL " + WallNumber() + " C " + Functions.ItoA( VW_COLUMN.Value ) + " R " + Functions.ItoA( VW_ROW.Value ) + "\r\n" );
             }
             catch( Exception e ) { ObjectCatchHandler( e ); }
             finally { ObjectFinallyHandler( args ); }
@@ -110,7 +110,7 @@ namespace UserModule_VIDEO_WALL_DORRAREL_V1
                     context.SourceCodeLine = 143;
                     // The name goes out as typed with no quoting, and the input holds at most 16
                     // characters as declared at setup.
-                    TO_DEVICE.UpdateValue( "S WALL " + Handler() + " NAME " + VIDEO_WALL_NAME + "\r\n" );
+                    TO_DEVICE.UpdateValue( "S WALL " + WallNumber() + " NAME " + VIDEO_WALL_NAME + "\r\n" );
                 }
             }
             catch( Exception e ) { ObjectCatchHandler( e ); }
@@ -127,7 +127,7 @@ namespace UserModule_VIDEO_WALL_DORRAREL_V1
                 context.SourceCodeLine = 149;
                 // Activation is sent as an APPLY on the wall itself, separate from applying a
                 // preset.
-                TO_DEVICE.UpdateValue( "S WALL " + Handler() + " APPLY" + "\r\n" );
+                TO_DEVICE.UpdateValue( "S WALL " + WallNumber() + " APPLY" + "\r\n" );
             }
             catch( Exception e ) { ObjectCatchHandler( e ); }
             finally { ObjectFinallyHandler( args ); }
@@ -141,7 +141,7 @@ namespace UserModule_VIDEO_WALL_DORRAREL_V1
             {
                 SplusExecutionContext context = SplusThreadStartCode( args );
                 context.SourceCodeLine = 153;
-                TO_DEVICE.UpdateValue( "S WALL " + Handler() + " DEACT" + "\r\n" );
+                TO_DEVICE.UpdateValue( "S WALL " + WallNumber() + " DEACT" + "\r\n" );
             }
             catch( Exception e ) { ObjectCatchHandler( e ); }
             finally { ObjectFinallyHandler( args ); }
@@ -155,7 +155,7 @@ namespace UserModule_VIDEO_WALL_DORRAREL_V1
             {
                 SplusExecutionContext context = SplusThreadStartCode( args );
                 context.SourceCodeLine = 157;
-                TO_DEVICE.UpdateValue( "DEL WALL " + Handler() + "\r\n" );
+                TO_DEVICE.UpdateValue( "DEL WALL " + WallNumber() + "\r\n" );
             }
             catch( Exception e ) { ObjectCatchHandler( e ); }
             finally { ObjectFinallyHandler( args ); }
@@ -202,7 +202,7 @@ namespace UserModule_VIDEO_WALL_DORRAREL_V1
                 {
                     context.SourceCodeLine = 171;
                     // Preset 4 on wall 2 gives "ADD PRESET 4 WALL 2".
-                    TO_DEVICE.UpdateValue( "ADD PRESET " + Functions.ItoA( ADD_VIDEOWALL_PRESET.UshortValue ) + " WALL " + Handler() + "\r\n" );
+                    TO_DEVICE.UpdateValue( "ADD PRESET " + Functions.ItoA( ADD_VIDEOWALL_PRESET.UshortValue ) + " WALL " + WallNumber() + "\r\n" );
                 }
             }
             catch( Exception e ) { ObjectCatchHandler( e ); }
@@ -220,7 +220,7 @@ namespace UserModule_VIDEO_WALL_DORRAREL_V1
                 if ( IsValidPreset( DELETE_VIDEOWALL_PRESET.UshortValue ) )
                 {
                     context.SourceCodeLine = 178;
-                    TO_DEVICE.UpdateValue( "DEL PRESET " + Functions.ItoA( DELETE_VIDEOWALL_PRESET.UshortValue ) + " WALL " + Handler() + "\r\n" );
+                    TO_DEVICE.UpdateValue( "DEL PRESET " + Functions.ItoA( DELETE_VIDEOWALL_PRESET.UshortValue ) + " WALL " + WallNumber() + "\r\n" );
                 }
             }
             catch( Exception e ) { ObjectCatchHandler( e ); }
