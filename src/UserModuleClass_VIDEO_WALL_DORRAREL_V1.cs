@@ -397,13 +397,13 @@ namespace UserModule_VIDEO_WALL_DORRAREL_V1
             public new int Set() { return base.Set() ? 1 : 0; }
             public new int Wait( int timeOutInMs ) { return base.Wait( timeOutInMs ) ? 1 : 0; }
         }
-            public class __CMutex__ : CMutex
+        public class __CMutex__ : CMutex
         {
             public __CMutex__() : base() {}
             public new void Close() { base.Close(); }
             public new void ReleaseMutex() { base.ReleaseMutex(); }
             public new int WaitForMutex() { return base.WaitForMutex() ? 1 : 0; }
         }
-         public int IsNull( object obj ){ return (obj == null) ? 1 : 0; }
+        public int IsNull( object obj ){ return (obj == null) ? 1 : 0; }
     }
 }
