@@ -248,7 +248,7 @@ namespace UserModule_VIDEO_WALL_DORRAREL_V1
                 {
                     context.SourceCodeLine = 188;
                     // Remove takes everything up to and including the CR LF at idx, so str holds
-                    // the terminator too and the buffer shrinks by idx characters each pass, which
+                    // the terminator too and the buffer shrinks by idx + 1 characters each pass, which
                     // guarantees the loop ends.
                     str.UpdateValue( Functions.Remove( "\r\n", FROM_DEVICE, idx ) );
                     context.SourceCodeLine = 190;
